@@ -6,7 +6,6 @@ using System;
 using Peru;
 using System.Windows;
 using BGR.interop.classes;
-using Peru.Classes;
 using BGR.Interop.classes;
 using System.Windows.Interop;
 using System.Threading;
