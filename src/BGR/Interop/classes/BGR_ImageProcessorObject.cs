@@ -560,6 +560,14 @@ namespace BGR.Interop.classes
         }
 
         /// <summary>
+        /// Starts the user mask edit that AddUserMaskShape draws into and FinishUserMaskEditThreaded ends.
+        /// </summary>
+        public Int32 Objectdetection_StartUsermaskEdit()
+        {
+            return BGR_ImageProcessorObject_Objectdetection_StartUsermaskEdit(instance);
+        }
+
+        /// <summary>
         /// Adds one brush shape to the user mask. It runs on the calling thread with no progress
         /// window, so it can be called once per stroke.
         /// </summary>
