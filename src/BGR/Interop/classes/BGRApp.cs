@@ -73,12 +73,14 @@ namespace BGR.Interop.classes
         // pposmethode ... rufe mich mit einer URI die eine lokaleDatei und einen CD/DVD/BD_Root darstellt und ich gebe true if sie sich auf readonly- Medien wie cd und dvd befindet.
         //		bool BGR_IsFileOnReadOnlyMedium( const wchar_t* sUri );
         [DllImport(DllName, EntryPoint = "BGR_IsFileOnReadOnlyMedium", ExactSpelling = true)]
+        [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool BGR_IsFileOnReadOnlyMedium([MarshalAs(UnmanagedType.LPWStr)] string sUri);
         #endregion BGR_IsFileOnReadOnlyMedium
 
         #region BGR_DeleteFile
         // bool	BGR_DeleteFile( const wchar_t* sUri );
         [DllImport(DllName, EntryPoint = "BGR_DeleteFile", ExactSpelling = true)]
+        [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool BGR_DeleteFile([MarshalAs(UnmanagedType.LPWStr)] string sUri);
         #endregion BGR_DeleteFile
 
@@ -174,6 +176,7 @@ namespace BGR.Interop.classes
         private static extern int BGR_InstallObjectDetectionLibs(int nMode);
 
         [DllImport(DllName, EntryPoint = "BGR_FileExists", ExactSpelling = true)]
+        [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool BGR_FileExists( [MarshalAs( UnmanagedType.LPWStr )] string sUri );
         /// <summary>
         /// Pair with RemoveProxyLogManager using the same pointer value. The pointer is passed

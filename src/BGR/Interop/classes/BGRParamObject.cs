@@ -11,9 +11,10 @@ namespace BGR.Interop.classes
     public class BGRParamObject : BGR.interop.classes.BGRBase
     {
         /// <summary>
-        /// With no MarshalAs attribute, the native bool is marshalled as a 4-byte Win32 BOOL.
+        /// The native bool is one byte, so it is marshalled as I1, not as a 4-byte Win32 BOOL.
         /// </summary>
         [DllImport("bgr_shared.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "BGRParamObject_IsValid", ExactSpelling = true)]
+        [return: MarshalAs(UnmanagedType.I1)]
         protected static extern bool BGRParamObject_IsValid(IntPtr pParamObject);
         [DllImport("bgr_shared.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "BGRParamObject_getIntValueCount", ExactSpelling = true)]
         protected static extern int BGRParamObject_getIntValueCount(IntPtr pParamObject);

@@ -28,10 +28,11 @@ namespace BGR.Interop.classes
         private static extern IntPtr BGR_ImageProcessorObject_GetLastCommandError(IntPtr pImageObject);
 
         /// <summary>
-        /// A bool return without MarshalAs is marshalled as a 4-byte Win32 BOOL, where any nonzero
-        /// value means true.
+        /// The engine returns a one-byte C++ bool, so the result is marshalled as I1 and not as a
+        /// 4-byte Win32 BOOL, whose upper bytes the engine leaves unset.
         /// </summary>
         [DllImport("bgr_shared.dll", CallingConvention = CallingConvention.StdCall,  ExactSpelling = true)]
+        [return: MarshalAs(UnmanagedType.I1)]
         protected static extern bool BGR_ImageProcessorObject_IsValid(IntPtr pImageObject);
 
         [DllImport("bgr_shared.dll", CallingConvention = CallingConvention.StdCall, ExactSpelling = true)]
@@ -75,6 +76,7 @@ namespace BGR.Interop.classes
         private static extern bool BGR_ImageProcessorObject_UpdateParams(IntPtr pImageProcessorObject, Int32 nQuality);
 
         [DllImport("bgr_shared.dll", CallingConvention = CallingConvention.StdCall, ExactSpelling = true)]
+        [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool BGR_ImageProcessorObject_HasUnsavedChanges(IntPtr pImageProcessorObject);
 
         [DllImport("bgr_shared.dll", CallingConvention = CallingConvention.StdCall, ExactSpelling = true)]
