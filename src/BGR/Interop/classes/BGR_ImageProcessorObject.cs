@@ -592,7 +592,7 @@ namespace BGR.Interop.classes
 
                 try
                 {
-                    nResult = BGR_ImageProcessorObject_Objectdetection_FinishUserMaskEdit(instance, bCancel ? 1 : 0);
+                    nResult = BGR_ImageProcessorObject_Objectdetection_FinishUserMaskEdit(instance, bCancel ? BGRBase_TRUE : BGRBase_FALSE);
 
                 }
                 catch (Exception ex)
@@ -637,7 +637,7 @@ namespace BGR.Interop.classes
 
                 try
                 {
-                    nResult = BGR_ImageProcessorObject_ObjectDetection_EndInit(instance,bBreak ? 1 : 0);
+                    nResult = BGR_ImageProcessorObject_ObjectDetection_EndInit(instance,bBreak ? BGRBase_TRUE : BGRBase_FALSE);
 
                 }
                 catch (Exception ex)
@@ -768,7 +768,7 @@ namespace BGR.Interop.classes
             {
                 try
                 {
-                    nResult = BGR_ImageProcessorObject_ChangeBackground_EndInit(instance, bBreak ? 1 : 0, fOffsetX, fOffsetY);
+                    nResult = BGR_ImageProcessorObject_ChangeBackground_EndInit(instance, bBreak ? BGRBase_TRUE : BGRBase_FALSE, fOffsetX, fOffsetY);
                 }
                 catch (Exception ex)
                 {
@@ -903,7 +903,7 @@ namespace BGR.Interop.classes
             bool bKeepAspectRatio, ref Double fResultWidth, ref Double fResultHeight)
         {
             return BGR_ImageProcessorObject_ChangeBackground_UpdateOverlayImage(instance,
-                 nOpacity, fPositionX, fPositionY, fDestinationWidth, fDestinationHeight, bKeepAspectRatio ? 1 : 0,
+                 nOpacity, fPositionX, fPositionY, fDestinationWidth, fDestinationHeight, bKeepAspectRatio ? BGRBase_TRUE : BGRBase_FALSE,
                  ref fResultWidth, ref fResultHeight);
         }
 
