@@ -9,7 +9,6 @@ using BGR.interop.classes;
 using BGR.Interop.classes;
 using System.Windows.Interop;
 using System.Threading;
-using System.IO;
 
 #pragma warning disable CS1591 // no documentation comment
 #pragma warning disable CS0618
@@ -269,13 +268,9 @@ namespace BGR.Interop.classes
 
         public int BeforeStartup(int nSpecialAction, string sCommand)
         {
-            String sCurrentDirectory = Directory.GetCurrentDirectory();
-
             // nSpecialAction is one of the BGR_STARTUP_ACTION values listed above. The native
             // result is returned unchanged.
-            int nSuccess = BGR_BeforeStartup(nSpecialAction, sCommand);
-
-            return nSuccess;
+            return BGR_BeforeStartup(nSpecialAction, sCommand);
         }
 
         public int Init_LogFiles(string sApplicationName, string sRegularLogFile, string sCrashLogfile)
@@ -535,9 +530,7 @@ namespace BGR.Interop.classes
                     throw new Exception("struct sizes for features does not match");
                 }
 
-                AppFeatures Features = new AppFeatures();
-
-                return Features;
+                return new AppFeatures();
             }
         }
 

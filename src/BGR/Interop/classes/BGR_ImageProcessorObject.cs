@@ -182,23 +182,17 @@ namespace BGR.Interop.classes
         /// </summary>
         public string GetLoadingErrorId()
         {
-            IntPtr pError = BGR_ImageProcessorObject_GetLoadingErrorId(instance);
-            string sError = getStringFromIntPtr(pError);
-            return sError;
+            return getStringFromIntPtr(BGR_ImageProcessorObject_GetLoadingErrorId(instance));
         }
 
         public string GetLoadingError()
         {
-            IntPtr pError = BGR_ImageProcessorObject_GetLoadingError(instance);
-            string sError = getStringFromIntPtr(pError);
-            return sError;
+            return getStringFromIntPtr(BGR_ImageProcessorObject_GetLoadingError(instance));
         }
 
         public string GetLastCommandError()
         {
-            IntPtr pError = BGR_ImageProcessorObject_GetLastCommandError(instance);
-            string sError = getStringFromIntPtr(pError);
-            return sError;
+            return getStringFromIntPtr(BGR_ImageProcessorObject_GetLastCommandError(instance));
         }
 
         public bool IsValid()
@@ -208,9 +202,7 @@ namespace BGR.Interop.classes
 
         public string GetSupportedFileExtensionsSave()
         {
-            IntPtr pFileExtensions = BGR_ImageProcessorObject_GetSupportedFileExtensionsSave(instance);
-            string sExt = getStringFromIntPtr(pFileExtensions);
-            return sExt;
+            return getStringFromIntPtr(BGR_ImageProcessorObject_GetSupportedFileExtensionsSave(instance));
         }
 
         /// <summary>
@@ -341,9 +333,7 @@ namespace BGR.Interop.classes
         {
             try
             {
-                long res= BGR_ImageProcessorObject_HasAlreadyEffect(instance,nCommand);
-
-                return res;
+                return BGR_ImageProcessorObject_HasAlreadyEffect(instance,nCommand);
             }
             catch (Exception ex)
             {
@@ -365,7 +355,7 @@ namespace BGR.Interop.classes
                 {
                     // Exceptions from the native call are logged and swallowed. nResult then keeps
                     // whatever value it had before the call.
-                    IntPtr pResult = BGR_ImageProcessorObject_ExportAs(instance, sFileName.ToString(), ref nResult);
+                    BGR_ImageProcessorObject_ExportAs(instance, sFileName.ToString(), ref nResult);
                 }
                 catch (Exception ex)
                 {
@@ -382,7 +372,7 @@ namespace BGR.Interop.classes
 
                 try
                 {
-                    IntPtr pResult = BGR_ImageProcessorObject_ExportAs(instance, sFileName.ToString(), ref nTResult);
+                    BGR_ImageProcessorObject_ExportAs(instance, sFileName.ToString(), ref nTResult);
 
                 }
                 catch (Exception ex)
@@ -711,9 +701,7 @@ namespace BGR.Interop.classes
 
             BGR_ImageProcessorObject_ChangeBackground_GetOriginalOverlayRect(instance,ref fOffsetX, ref fOffsetY, ref fWidth, ref fHeight);
 
-            var rect = new System.Windows.Rect(fOffsetX, fOffsetY, fWidth, fHeight);
-
-            return rect;
+            return new System.Windows.Rect(fOffsetX, fOffsetY, fWidth, fHeight);
         }
 
         /// <summary>
@@ -851,9 +839,7 @@ namespace BGR.Interop.classes
 
             BGR_ImageProcessorObject_ChangeBackground_GetOverlayImageSize(instance, ref fWidth, ref fHeight);
 
-            var size = new System.Windows.Size(fWidth, fHeight);
-
-            return size;
+            return new System.Windows.Size(fWidth, fHeight);
         }
 
         /// <summary>
