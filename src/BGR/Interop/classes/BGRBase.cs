@@ -31,12 +31,12 @@ namespace BGR.interop.classes
         /// </summary>
         public static string getStringFromIntPtr(IntPtr p)
         {
-            string p2 = Marshal.PtrToStringUni(p);
+            string sValue = Marshal.PtrToStringUni(p);
             // The copy must be made before the release. Swapping the two lines would read freed
             // memory.
             BGR_ReleaseString(p);
 
-            return p2;
+            return sValue;
         }
         #endregion general methods
 

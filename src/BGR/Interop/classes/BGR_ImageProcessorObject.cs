@@ -344,10 +344,10 @@ namespace BGR.Interop.classes
 
         /// <summary>
         /// Runs the export either on the calling thread or on a worker thread with the progress
-        /// window shown. Both paths return the URI this object was created with, not sFileName. The
+        /// window shown. Both paths return the URI this object was created with, not exportUri. The
         /// native status is reported through nResult.
         /// </summary>
-        public Uri ExportAsDependenceThreaded(IProgressWindow ProgressWindow, bool bUseThread, Uri sFileName, ref Int32 nResult)
+        public Uri ExportAsDependenceThreaded(IProgressWindow ProgressWindow, bool bUseThread, Uri exportUri, ref Int32 nResult)
         {
             if (!bUseThread)
             {
@@ -355,7 +355,7 @@ namespace BGR.Interop.classes
                 {
                     // Exceptions from the native call are logged and swallowed. nResult then keeps
                     // whatever value it had before the call.
-                    BGR_ImageProcessorObject_ExportAs(instance, sFileName.ToString(), ref nResult);
+                    BGR_ImageProcessorObject_ExportAs(instance, exportUri.ToString(), ref nResult);
                 }
                 catch (Exception ex)
                 {
@@ -372,7 +372,7 @@ namespace BGR.Interop.classes
 
                 try
                 {
-                    BGR_ImageProcessorObject_ExportAs(instance, sFileName.ToString(), ref nTResult);
+                    BGR_ImageProcessorObject_ExportAs(instance, exportUri.ToString(), ref nTResult);
 
                 }
                 catch (Exception ex)
